@@ -22,7 +22,7 @@ public class ConnectTests
 
     // Runs the action and returns the title of the message box it showed, closing that box, or
     // null when none was shown.
-    static string BoxShownBy(Connect dialog, Action action)
+    static string BoxShownBy(Action action)
     {
         string title = null;
         Timer timer = new Timer { Interval = 100 };
@@ -84,13 +84,13 @@ public class ConnectTests
             {
                 TextBox box = Find<TextBox>(dialog, name);
 
-                Assert.Equal("ERROR", BoxShownBy(dialog, () => box.Text = "ab,cd"));
+                Assert.Equal("ERROR", BoxShownBy(() => box.Text = "ab,cd"));
                 Assert.Equal("", box.Text);
 
-                Assert.Equal("ERROR", BoxShownBy(dialog, () => box.Text = new string('x', 17)));
+                Assert.Equal("ERROR", BoxShownBy(() => box.Text = new string('x', 17)));
                 Assert.Equal("", box.Text);
 
-                Assert.Null(BoxShownBy(dialog, () => box.Text = new string('y', 16)));
+                Assert.Null(BoxShownBy(() => box.Text = new string('y', 16)));
                 Assert.Equal(new string('y', 16), box.Text);
             }
         }
@@ -103,6 +103,7 @@ public class ConnectTests
         {
             TextBox id = Find<TextBox>(dialog, "SerialLoginIDTBox");
             Assert.Equal("cs428", id.Text);
+            // Mono selects the text on a box's first focus by itself, so this checks a second one.
             id.Focus();
             Find<TextBox>(dialog, "SerialLoginPWTBox").Focus();
             id.Select(5, 0);
