@@ -55,29 +55,29 @@ namespace LanvaTra
                 }
 
                 //COM포트 상세정보 검색
-                ManagementObjectSearcher Searcher = new ManagementObjectSearcher("SELECT * FROM Win32_PnPEntity WHERE PNPClass=\"Ports\"");
-                ManagementObjectCollection Collection = Searcher.Get();
-
-                foreach (var collectionBase in Collection)
+                using (ManagementObjectSearcher Searcher = new ManagementObjectSearcher("SELECT * FROM Win32_PnPEntity WHERE PNPClass=\"Ports\""))
+                using (ManagementObjectCollection Collection = Searcher.Get())
                 {
-                    for (int i = 0; i < PortNameList.Length; i++)
+                    foreach (var collectionBase in Collection)
                     {
-                        // Matching "(COM1)" with its parentheses keeps COM1 from matching a
-                        // caption for COM10.
-                        if (collectionBase["Caption"].ToString().IndexOf("(" + PortNameList[i] + ")") >= 0)
+                        using (collectionBase)
                         {
-                            // The label becomes "COM3: caption". PassValue cuts it back at the
-                            // first ':'.
-                            PortNameList[i] += ": " + collectionBase["Caption"].ToString();
-                            // Each device caption is attached to one port at most.
-                            break;
+                            for (int i = 0; i < PortNameList.Length; i++)
+                            {
+                                // Matching "(COM1)" with its parentheses keeps COM1 from matching a
+                                // caption for COM10.
+                                if (collectionBase["Caption"].ToString().IndexOf("(" + PortNameList[i] + ")") >= 0)
+                                {
+                                    // The label becomes "COM3: caption". PassValue cuts it back at the
+                                    // first ':'.
+                                    PortNameList[i] += ": " + collectionBase["Caption"].ToString();
+                                    // Each device caption is attached to one port at most.
+                                    break;
+                                }
+                            }
                         }
                     }
                 }
-
-
-
-                Searcher.Dispose();
 
                 SerialComPortCBox.DataSource = PortNameList;
                 // With no ports found, this throws on the empty list, so the catch shows COM1 to
