@@ -58,19 +58,19 @@ namespace LanvaTra
                 using (ManagementObjectSearcher Searcher = new ManagementObjectSearcher("SELECT * FROM Win32_PnPEntity WHERE PNPClass=\"Ports\""))
                 using (ManagementObjectCollection Collection = Searcher.Get())
                 {
-                    foreach (var collectionBase in Collection)
+                    foreach (var device in Collection)
                     {
-                        using (collectionBase)
+                        using (device)
                         {
                             for (int i = 0; i < PortNameList.Length; i++)
                             {
                                 // Matching "(COM1)" with its parentheses keeps COM1 from matching a
                                 // caption for COM10.
-                                if (collectionBase["Caption"].ToString().IndexOf("(" + PortNameList[i] + ")") >= 0)
+                                if (device["Caption"].ToString().IndexOf("(" + PortNameList[i] + ")") >= 0)
                                 {
                                     // The label becomes "COM3: caption". PassValue cuts it back at the
                                     // first ':'.
-                                    PortNameList[i] += ": " + collectionBase["Caption"].ToString();
+                                    PortNameList[i] += ": " + device["Caption"].ToString();
                                     // Each device caption is attached to one port at most.
                                     break;
                                 }
